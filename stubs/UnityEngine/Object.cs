@@ -18,13 +18,13 @@ namespace UnityEngine {
 		/// A component comes back as a copy on a new GameObject; anything else as a copy with its own values.
 		/// </summary>
 		public static T Instantiate<T>(T original) where T : Object {
-			if(original is Component c) {
-				Component copy = (Component)c.MemberwiseClone();
-				new GameObject(c.name + "(Clone)").Add(copy);
-				return (T)(Object)copy;
-			}
 			Object clone = original.Clone();
-			clone.name = original.name + "(Clone)";
+			if(clone is Component copy) {
+				new GameObject(original.name + "(Clone)").Add(copy);
+			}
+			else {
+				clone.name = original.name + "(Clone)";
+			}
 			return (T)clone;
 		}
 
