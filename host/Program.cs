@@ -154,6 +154,10 @@ public static class Host {
 		}
 	}
 
+	// What the trace watches in the loaded scene, found once when it loads.
+	static FadeController fade;
+	static SubtitleController subs;
+	static RoomCell story;
 	static string subtitle;
 	static float screen;
 	static HashSet<string> shown;
@@ -165,25 +169,26 @@ public static class Host {
 		shown = new HashSet<string>();
 		Trace("scene " + name);
 		Scene.Load(scenes[name]);
+		fade = UnityEngine.Object.FindObjectOfType<FadeController>();
+		subs = UnityEngine.Object.FindObjectOfType<SubtitleController>();
+		story = UnityEngine.Object.FindObjectOfType<RoomCell>();
 	}
 
 	/// <summary>
 	/// Prints what changed on screen this frame: the subtitle, the fade, an object fully shown.
 	/// </summary>
 	static void Watch() {
-		SubtitleController subs = UnityEngine.Object.FindObjectOfType<SubtitleController>();
 		if(subs != null && !string.IsNullOrEmpty(subs.currentText.text) && subs.currentText.text != subtitle) {
 			Trace("subtitle " + subs.currentText.text);
 		}
 		subtitle = subs?.currentText.text;
 
-		float alpha = UnityEngine.Object.FindObjectOfType<FadeController>().alpha;
+		float alpha = fade.alpha;
 		if((alpha == 1 || alpha == 0) && alpha != screen) {
 			Trace(alpha == 1 ? "screen black" : "screen clear");
 			screen = alpha;
 		}
 
-		RoomCell story = UnityEngine.Object.FindObjectOfType<RoomCell>();
 		foreach(Fadeable f in story?.fadeables.Values ?? Enumerable.Empty<Fadeable>()) {
 			bool full = f.GetComponent<Renderer>().material.GetFloat("_Cutoff") == 0;
 			if(full && shown.Add(f.name)) {
