@@ -45,7 +45,7 @@ public class PlayerController : MonoBehaviour {
 
 	public float angle {
 		get {
-			return transform.rotation.y*360/6.283184f;
+			return transform.eulerAngles.y;
 		}
 	}
 
