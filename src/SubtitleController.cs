@@ -17,8 +17,8 @@ public class SubtitleController : MonoBehaviour {
 	public Font font;
 
 	void Awake() {
-		oldText = Instantiate(textPrefab) as Text;
-		currentText = Instantiate(textPrefab) as Text;
+		oldText = Instantiate(textPrefab);
+		currentText = Instantiate(textPrefab);
 
 		currentText.rectTransform.sizeDelta = new Vector2(Screen.width*3/4f, Screen.height/2f);
 		oldText.rectTransform.sizeDelta = new Vector2(Screen.width*3/4f, Screen.height/2f);

@@ -20,7 +20,7 @@ public class TitleController : MonoBehaviour {
 		Cursor.visible = false;
 
 		Image temp = GameObject.Find("TitleImage").GetComponent<Image>();
-		temp.rectTransform.sizeDelta = new Vector2((float)Screen.height, (float)Screen.height);
+		temp.rectTransform.sizeDelta = new Vector2(Screen.height, Screen.height);
 
 		isComplete = false;
 	}
