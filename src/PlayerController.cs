@@ -49,8 +49,6 @@ public class PlayerController : MonoBehaviour {
 		}
 	}
 
-	private Vector3 temp;
-
 	// Use this for initialization
 	void Start () {
 		camera = FindObjectOfType<Camera>();
@@ -107,13 +105,11 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	public void SetPosition( Vector3 pos ) {
-		temp.Set(pos.x, pos.y, pos.z);
-		transform.position = temp;
+		transform.position = pos;
 	}
 
 	public void SetPosition( float x, float y, float z ) {
-		temp.Set(x, y, z);
-		transform.position = temp;
+		transform.position = new Vector3(x, y, z);
 	}
 
 	public void SetAngle( float ang ) {

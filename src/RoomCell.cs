@@ -15,16 +15,13 @@ public class RoomCell : MonoBehaviour {
 	public Material fadeableMat;
 
 	public Fadeable selectedObj;
-	private string _selected;
 	public string selected {
 		get {
 			if(selectedObj == null) {
-				_selected = string.Empty;
 				return string.Empty;
 			}
 
-			_selected = selectedObj.name;
-			return _selected;
+			return selectedObj.name;
 		}
 
 		set {

@@ -19,8 +19,7 @@ public class TitleController : MonoBehaviour {
 		Cursor.lockState = CursorLockMode.Locked;
 		Cursor.visible = false;
 
-		Image temp = GameObject.Find("TitleImage").GetComponent<Image>();
-		temp.rectTransform.sizeDelta = new Vector2(Screen.height, Screen.height);
+		GameObject.Find("TitleImage").GetComponent<Image>().rectTransform.sizeDelta = new Vector2(Screen.height, Screen.height);
 
 		isComplete = false;
 	}
