@@ -43,7 +43,7 @@ public class RoomCell : MonoBehaviour {
 	public Transform zone_chamberhall;
 
 	/// <summary>
-	/// Both arrays have 256 entries, which the Update loop assumes.
+	/// Both arrays have 256 entries, as the steps use indices up to 255.
 	/// </summary>
 	public float[] timer;
 	public bool[] flag;
@@ -82,11 +82,11 @@ public class RoomCell : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(UnityEngine.Cursor.lockState != CursorLockMode.Locked) {
-			UnityEngine.Cursor.lockState = CursorLockMode.Locked;
+		if(Cursor.lockState != CursorLockMode.Locked) {
+			Cursor.lockState = CursorLockMode.Locked;
 		}
 		
-		for(int i = 0; i < 256; i++) {
+		for(int i = 0; i < timer.Length; i++) {
 			timer[i] += Time.deltaTime;
 		}
 
