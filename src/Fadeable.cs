@@ -14,8 +14,8 @@ public class Fadeable : MonoBehaviour {
 	public Color color;
 	private bool showing;
 
-	public Vector3 a;
-	public Vector3 b;
+	public Vector3 selectorOnFloor;
+	public Vector3 objectOnFloor;
 
 	// Use this for initialization
 	void Awake () {
@@ -50,10 +50,10 @@ public class Fadeable : MonoBehaviour {
 		if(Input.GetMouseButtonDown(0)) {
 			// Compares only x and z, so a click matches by floor distance whatever the selector's
 			// height.
-			a.Set(player.selector.position.x, 0, player.selector.position.z);
-			b.Set(this.transform.position.x, 0, this.transform.position.z);
+			selectorOnFloor.Set(player.selector.position.x, 0, player.selector.position.z);
+			objectOnFloor.Set(this.transform.position.x, 0, this.transform.position.z);
 
-			if(Vector3.Distance(a, b) < 1f) {
+			if(Vector3.Distance(selectorOnFloor, objectOnFloor) < 1f) {
 				Show();
 				rc.selectedObj = this;
 				Debug.Log(rc.selected);
